@@ -87,7 +87,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
 
 			// Shutdown(true) waits for a running sync to finish, so stopping the service can take
 			// as long as one sync.
-			_sched.Shutdown(true);
+			_sched.Shutdown(true).Wait();
             return true;
         }
     }
