@@ -88,17 +88,19 @@ namespace bnNetGoogleCalendarSyncService.Tests
             Assert.Equal(4, settings.SyncFutureWeeks);
         }
 
-        [Fact]
-        public void NonNumericSettingsFallBackTo15And26WithTheErrorLogged()
+        [Theory]
+        [InlineData("viertel", "halbes Jahr", 2)]
+        [InlineData("0", "0", 0)]
+        public void NonNumericOrZeroSettingsFallBackTo15And26WithParseErrorsLogged(string interval, string weeks, int errors)
         {
-            SetConfig("SyncIntervalInMinutes", "viertel");
-            SetConfig("SyncFutureWeeks", "halbes Jahr");
+            SetConfig("SyncIntervalInMinutes", interval);
+            SetConfig("SyncFutureWeeks", weeks);
 
             var settings = BuildContainer().Resolve<SyncSettings>();
 
             Assert.Equal(15, settings.SyncIntervalInMinutes);
             Assert.Equal(26, settings.SyncFutureWeeks);
-            Assert.Equal(2, _log.Logs.Count(l => l.StartsWith("Error|") && l.Contains("FormatException")));
+            Assert.Equal(errors, _log.Logs.Count(l => l.StartsWith("Error|") && l.Contains("FormatException")));
         }
 
         [Fact]

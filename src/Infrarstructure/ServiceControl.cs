@@ -69,7 +69,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
 
             
             //TRIGGER VERKNÜPFEN PER SCHEDULER
-            _sched.ScheduleJob(job_, trigger_);
+            _sched.ScheduleJob(job_, trigger_).Wait();
 
             // The updater's jobs go onto the same scheduler before Start so all jobs begin
             // together.

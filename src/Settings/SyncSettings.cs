@@ -31,14 +31,15 @@ namespace bnNetGoogleCalendarSyncService.Settings
             try
             {
                 // Convert.ToInt32 returns 0 for a missing key and only throws on non-numeric text,
-                // so a missing or zero setting stays 0 here and the fallback of 15 is not applied.
+                // so a missing or zero setting gets the fallback of 15 here.
+                SyncIntervalInMinutes = Convert.ToInt32(ConfigurationManager.AppSettings["SyncIntervalInMinutes"]);
                 if (SyncIntervalInMinutes <= 0)
-                    SyncIntervalInMinutes = Convert.ToInt32(ConfigurationManager.AppSettings["SyncIntervalInMinutes"]);
+                    SyncIntervalInMinutes = 15;
 
             }
             catch (Exception ex)
             {
-                // Fallback applies only when the config value cannot be parsed.
+                // Fallback when the config value cannot be parsed.
                 SyncIntervalInMinutes = 15;
                 _logger.LogError(ex, ex.ToString());
             }
@@ -50,13 +51,14 @@ namespace bnNetGoogleCalendarSyncService.Settings
         {
             try
             {
+                SyncFutureWeeks = Convert.ToInt32(ConfigurationManager.AppSettings["SyncFutureWeeks"]);
                 if (SyncFutureWeeks <= 0)
-                    SyncFutureWeeks = Convert.ToInt32(ConfigurationManager.AppSettings["SyncFutureWeeks"]);
+                    SyncFutureWeeks = 26;
 
             }
             catch (Exception ex)
             {
-                // Fallback of 26 weeks applies only on parse failure; a missing key yields 0.
+                // Fallback of 26 weeks on parse failure; a missing or zero key gets it above.
                 SyncFutureWeeks = 26;
                 _logger.LogError(ex, ex.ToString());
             }
