@@ -52,7 +52,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
 
             //JOBS ERSTELLEN
             _logger.LogInfo("Erstelle Jobs");
-            IJobDetail job_ = JobBuilder.Create<SyncJob>().
+            IJobDetail job = JobBuilder.Create<SyncJob>().
                 WithIdentity("SyncJob", "AlvedorGoogleCalendarSyncService").
                 Build();
 
@@ -61,7 +61,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
             // The first run is three seconds after start, then every SyncIntervalInMinutes; e.g.
             // with 15 it runs at t+3s, t+15m3s and so on. Missed firings are made up instead of
             // skipped.
-            ITrigger trigger_ = TriggerBuilder.Create().
+            ITrigger trigger = TriggerBuilder.Create().
                 WithIdentity("SyncJob_Trigger", "AlvedorGoogleCalendarSyncService").
                 StartAt(System.DateTimeOffset.Now.AddSeconds(3)). 
                 WithSimpleSchedule(x => x.WithIntervalInMinutes(_syncSettings.SyncIntervalInMinutes).WithMisfireHandlingInstructionIgnoreMisfires().RepeatForever()).
@@ -69,7 +69,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
 
             
             //TRIGGER VERKNÜPFEN PER SCHEDULER
-            _sched.ScheduleJob(job_, trigger_).Wait();
+            _sched.ScheduleJob(job, trigger).Wait();
 
             // The updater's jobs go onto the same scheduler before Start so all jobs begin
             // together.

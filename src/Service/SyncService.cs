@@ -54,11 +54,11 @@ namespace bnNetGoogleCalendarSyncService.Service
             string connectionstring = _basicsWrapper.GetDbConnectionstring(DatebaseFamily.MicrosoftSqlServer);
 			// The value is a pipe-separated list; empty entries are dropped before counting, so
 			// "a||b" counts as two parts.
-			string[] params_ = connectionstring.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] connectionParts = connectionstring.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             // With fewer than five parts the string is rebuilt from the first three plus fixed
             // fields, e.g. "srv|db|x" becomes "srv|db|x|S|DB_USER|DB_PASSWORD|". Fewer than three
             // parts throws IndexOutOfRangeException, which StartSync catches and logs.
-            if (params_.Length < 5) connectionstring = params_[0] + "|" + params_[1] + "|" + params_[2] + "|S|DB_USER|DB_PASSWORD|";
+            if (connectionParts.Length < 5) connectionstring = connectionParts[0] + "|" + connectionParts[1] + "|" + connectionParts[2] + "|S|DB_USER|DB_PASSWORD|";
             return connectionstring;
 
 
