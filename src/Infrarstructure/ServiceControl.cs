@@ -53,7 +53,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
             //JOBS ERSTELLEN
             _logger.LogInfo("Erstelle Jobs");
             IJobDetail job = JobBuilder.Create<SyncJob>().
-                WithIdentity("SyncJob", "AlvedorGoogleCalendarSyncService").
+                WithIdentity("SyncJob", TextKonstanten.ProgramName).
                 Build();
 
             //TRIGGER ERSTELLEN
@@ -62,7 +62,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
             // with 15 it runs at t+3s, t+15m3s and so on. Missed firings are made up instead of
             // skipped.
             ITrigger trigger = TriggerBuilder.Create().
-                WithIdentity("SyncJob_Trigger", "AlvedorGoogleCalendarSyncService").
+                WithIdentity("SyncJob_Trigger", TextKonstanten.ProgramName).
                 StartAt(System.DateTimeOffset.Now.AddSeconds(3)). 
                 WithSimpleSchedule(x => x.WithIntervalInMinutes(_syncSettings.SyncIntervalInMinutes).WithMisfireHandlingInstructionIgnoreMisfires().RepeatForever()).
                 Build();
@@ -73,7 +73,7 @@ namespace bnNetGoogleCalendarSyncService.Infrarstructure
 
             // The updater's jobs go onto the same scheduler before Start so all jobs begin
             // together.
-            _updateServiceControl.ScheduleAsync(_sched, "AlvedorGoogleCalendarSyncService").Wait();
+            _updateServiceControl.ScheduleAsync(_sched, TextKonstanten.ProgramName).Wait();
             _sched.Start();
     
             return true;
