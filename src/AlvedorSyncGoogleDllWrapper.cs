@@ -7,7 +7,7 @@ namespace bnNetGoogleCalendarSyncService
 {
     class AlvedorSyncGoogleDllWrapper : AlvedorAssemblyWrapper
     {
-        private readonly AlvedorClassWrapper _bnnetServerDllWrapper;
+        private readonly AlvedorClassWrapper _alvedorSyncGoogleClassWrapper;
         /// <summary>
         /// The DLL is loaded by file name and the class by its full type name, so renaming either
         /// on the library side breaks loading.
@@ -16,7 +16,7 @@ namespace bnNetGoogleCalendarSyncService
             : base(logger, basicServiceSettings, "bnNETSyncGOOGLE.dll")
         {
 			//Klasse instanziieren
-            _bnnetServerDllWrapper = new AlvedorClassWrapper(logger, basicServiceSettings, this, "bnNETSyncGOOGLE.alvedorSyncGOOGLE");
+            _alvedorSyncGoogleClassWrapper = new AlvedorClassWrapper(logger, basicServiceSettings, this, "bnNETSyncGOOGLE.alvedorSyncGOOGLE");
 		
             // The logger is handed to the library right at construction so its output goes to the
             // service log from the first call on.
@@ -26,7 +26,7 @@ namespace bnNetGoogleCalendarSyncService
         public void SetLogger()
         {
             Logger.LogTrace($"{nameof(AlvedorSyncGoogleDllWrapper)}.{nameof(SetLogger)}()");
-            _bnnetServerDllWrapper.CallVoidMethod(nameof(SetLogger), Logger); 
+            _alvedorSyncGoogleClassWrapper.CallVoidMethod(nameof(SetLogger), Logger); 
         }
         
         public void SetConfig(string connectionstring, string appPath, string loginInfo, string dbPath, int syncWeeksFuture)
@@ -34,14 +34,14 @@ namespace bnNetGoogleCalendarSyncService
             // The connection string and database path are masked in the trace because both carry
             // the same credential-bearing connection string.
             Logger.LogTrace($"{nameof(AlvedorSyncGoogleDllWrapper)}.{nameof(SetConfig)}(***, {appPath}, {loginInfo}, ***, {syncWeeksFuture})");
-            _bnnetServerDllWrapper.CallVoidMethod(nameof(SetConfig), connectionstring, appPath, loginInfo, dbPath, syncWeeksFuture);
+            _alvedorSyncGoogleClassWrapper.CallVoidMethod(nameof(SetConfig), connectionstring, appPath, loginInfo, dbPath, syncWeeksFuture);
         }
 
         public void Run()
         {
             Logger.LogTrace($"{nameof(AlvedorSyncGoogleDllWrapper)}.{nameof(Run)}()");
             // The library's method is named "Running", unlike this wrapper's Run.
-            _bnnetServerDllWrapper.CallVoidMethod("Running");
+            _alvedorSyncGoogleClassWrapper.CallVoidMethod("Running");
         }
     }
 }
